@@ -130,6 +130,7 @@ namespace timeRemaining
             oldTime = DateTime.Now;
             // Default leaving time is 16:00 today, replaced by the saved value when one exists.
             leaveTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 16, 0, 0);
+            setStrings(curLang);
             loadSaveValues(false);
             changeIcon(getTimeRemainingDate(), true);
 
