@@ -44,13 +44,13 @@ namespace timeRemaining
             // 
             this.tText.Location = new System.Drawing.Point(12, 30);
             this.tText.Name = "tText";
-            this.tText.Size = new System.Drawing.Size(260, 20);
+            this.tText.Size = new System.Drawing.Size(316, 20);
             this.tText.TabIndex = 0;
             // 
             // bOK
             // 
             this.bOK.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.bOK.Location = new System.Drawing.Point(116, 60);
+            this.bOK.Location = new System.Drawing.Point(172, 60);
             this.bOK.Name = "bOK";
             this.bOK.Size = new System.Drawing.Size(75, 23);
             this.bOK.TabIndex = 1;
@@ -59,7 +59,7 @@ namespace timeRemaining
             // bCancel
             // 
             this.bCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.bCancel.Location = new System.Drawing.Point(197, 60);
+            this.bCancel.Location = new System.Drawing.Point(253, 60);
             this.bCancel.Name = "bCancel";
             this.bCancel.Size = new System.Drawing.Size(75, 23);
             this.bCancel.TabIndex = 2;
@@ -69,7 +69,7 @@ namespace timeRemaining
             // 
             this.AcceptButton = this.bOK;
             this.CancelButton = this.bCancel;
-            this.ClientSize = new System.Drawing.Size(284, 95);
+            this.ClientSize = new System.Drawing.Size(340, 95);
             this.Controls.Add(this.lPrompt);
             this.Controls.Add(this.tText);
             this.Controls.Add(this.bOK);
