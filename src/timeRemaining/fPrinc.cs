@@ -364,6 +364,9 @@ namespace timeRemaining
             myThread.Abort();
             myThread = null;
             loadSaveValues(true);
+            // The tray icon is taken down before the form goes, as Mono otherwise removes it again
+            // from its finalizer at exit and crashes there.
+            niIcon.Visible = false;
         }
 
         private void loadSaveValues(Boolean save)

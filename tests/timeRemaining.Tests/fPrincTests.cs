@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -35,7 +36,7 @@ namespace timeRemaining.Tests
             fPrinc f = new fPrinc();
             started.Add(f);
             messages = Answer(f.Show);
-            Pump(() => f.Controls[0].Text != "00:00:00");
+            Pump(() => Get<Label>(f, "lTime").Text != "00:00:00");
             return f;
         }
 
@@ -92,18 +93,43 @@ namespace timeRemaining.Tests
             return texts.ToArray();
         }
 
-        static Action<Form> Type(string text)
+        static Action<Form> Type(string text, bool ok = true)
         {
             return d =>
             {
                 d.Controls.OfType<TextBox>().Single().Text = text;
-                ((Button)d.AcceptButton).PerformClick();
+                ((Button)(ok ? d.AcceptButton : d.CancelButton)).PerformClick();
             };
         }
 
         static TimeSpan Left(fPrinc f)
         {
-            return TimeSpan.ParseExact(f.Controls[0].Text, @"hh\:mm\:ss", null);
+            return TimeSpan.ParseExact(Get<Label>(f, "lTime").Text, @"hh\:mm\:ss", null);
+        }
+
+        static ToolStripMenuItem Item(fPrinc f, string name)
+        {
+            return Get<ToolStripMenuItem>(f, name + "ToolStripMenuItem");
+        }
+
+        static void Mouse(object target, string on, MouseButtons button, int x = 0, int y = 0)
+        {
+            target.GetType().GetMethod("On" + on, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(target, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
+        }
+
+        // The tray icon's pixels, column by column: b for blue, r for red, . for the rest.
+        static string Drawn(NotifyIcon icon)
+        {
+            Bitmap b = icon.Icon.ToBitmap();
+            string drawn = "";
+            for (int x = 0; x < b.Width; x++)
+                for (int y = 0; y < b.Height; y++)
+                {
+                    Color c = b.GetPixel(x, y);
+                    drawn += c.B > 200 && c.R < 120 ? "b" : c.R > 200 && c.B < 120 ? "r" : ".";
+                }
+            return drawn;
         }
 
         [Fact]
@@ -132,19 +158,20 @@ namespace timeRemaining.Tests
             f.Top = 50;
             f.Opacity = 0.6;
             Get<ToolStripComboBox>(f, "toolStripLanguage").SelectedIndex = 1;
-            Answer(Get<ToolStripMenuItem>(f, "changeLeavingTimeToolStripMenuItem").PerformClick, Type("2030-01-02 03:04:05"));
-            Get<ToolStripMenuItem>(f, "iconInTrayToolStripMenuItem").PerformClick();
-            Get<ToolStripMenuItem>(f, "exitToolStripMenuItem").PerformClick();
-            Assert.True(f.IsDisposed);
+            Answer(Item(f, "changeLeavingTime").PerformClick, Type("2030-01-02 03:04:05"));
+            Item(f, "iconInTray").PerformClick();
+            Thread counting = Get<Thread>(f, "myThread");
+            Item(f, "exit").PerformClick();
+            Assert.True(f.IsDisposed && counting.Join(2000));
             Assert.Contains("LeavingTime=2030-01-02 03:04:05", File.ReadAllText(INI_FILE));
 
             f = Start();
             Assert.Empty(messages);
             Assert.Equal(new[] { 100, 50 }, new[] { f.Left, f.Top });
             Assert.Equal(0.6, f.Opacity, 3);
-            Assert.True(Get<ToolStripMenuItem>(f, "iconInTrayToolStripMenuItem").Checked && Get<NotifyIcon>(f, "niIcon").Visible);
+            Assert.True(Item(f, "iconInTray").Checked && Get<NotifyIcon>(f, "niIcon").Visible);
             Assert.Equal("FR", Get<ToolStripComboBox>(f, "toolStripLanguage").SelectedItem);
-            Assert.Equal(Text("FR", "EXIT"), Get<ToolStripMenuItem>(f, "exitToolStripMenuItem").Text);
+            Assert.Equal(Text("FR", "EXIT"), Item(f, "exit").Text);
             Assert.Equal(new DateTime(2030, 1, 2, 3, 4, 5), Get<DateTime>(f, "leaveTime"));
         }
 
@@ -154,6 +181,110 @@ namespace timeRemaining.Tests
             WriteIni("abc", DateTime.Now);
             Start();
             Assert.Equal(new[] { Text("EN", "LOAD_FAILED") }, messages);
+        }
+
+        [Fact]
+        public void ChangeLeavingTime_OK_with_a_valid_date_sets_it_and_the_label_follows()
+        {
+            fPrinc f = Start();
+            DateTime leave = DateTime.Now.AddHours(3);
+            Assert.Equal(new[] { Text("EN", "CHANGETIME_TITLE") },
+                Answer(Item(f, "changeLeavingTime").PerformClick, Type(leave.ToString("yyyy-MM-dd HH:mm:ss"))));
+            Pump(() => Left(f).TotalHours < 3.1);
+            Assert.InRange((leave - DateTime.Now - Left(f)).TotalSeconds, -1, 3);
+        }
+
+        [Fact]
+        public void ChangeLeavingTime_a_bad_date_shows_the_failed_text_and_cancel_keeps_the_time()
+        {
+            fPrinc f = Start();
+            DateTime before = Get<DateTime>(f, "leaveTime");
+            Assert.Equal(new[] { Text("EN", "CHANGETIME_TITLE"), Text("EN", "CHANGETIME_FAILED") },
+                Answer(Item(f, "changeLeavingTime").PerformClick, Type("tomorrow")));
+            Answer(Item(f, "changeLeavingTime").PerformClick, Type("2030-01-02 03:04:05", false));
+            Assert.Equal(before, Get<DateTime>(f, "leaveTime"));
+        }
+
+        [Fact]
+        public void SetTransparency_a_value_from_25_to_100_sets_the_opacity()
+        {
+            fPrinc f = Start();
+            Assert.Equal(new[] { Text("EN", "CHANGEOPACITY_TITLE") }, Answer(Item(f, "setTransparency").PerformClick, Type("40")));
+            Assert.Equal(0.4, f.Opacity, 3);
+        }
+
+        [Fact]
+        public void SetTransparency_10_or_a_word_shows_the_failed_text_and_keeps_the_opacity()
+        {
+            fPrinc f = Start();
+            foreach (string value in new[] { "10", "half" })
+            {
+                Assert.Equal(Text("EN", "CHANGEOPACITY_FAILED"), Answer(Item(f, "setTransparency").PerformClick, Type(value)).Last());
+                Assert.Equal(1.0, f.Opacity, 3);
+            }
+        }
+
+        [Fact]
+        public void IconInTray_hides_the_window_into_a_blue_icon_with_a_balloon_and_a_double_click_brings_it_back()
+        {
+            WriteIni("10", DateTime.Now.AddHours(2));
+            fPrinc f = Start();
+            NotifyIcon icon = Get<NotifyIcon>(f, "niIcon");
+            Item(f, "iconInTray").PerformClick();
+            Assert.True(!f.Visible && icon.Visible && Item(f, "iconInTray").Checked);
+            Assert.Contains("b", Drawn(icon));
+            Assert.DoesNotContain("r", Drawn(icon));
+            Mouse(icon, "MouseClick", MouseButtons.Left);
+            Assert.InRange((TimeSpan.Parse(icon.BalloonTipText) - Left(f)).TotalSeconds, -2, 2);
+            Mouse(icon, "MouseDoubleClick", MouseButtons.Left);
+            Assert.True(f.Visible && !icon.Visible && !Item(f, "iconInTray").Checked);
+        }
+
+        [Fact]
+        public void IconInTray_draws_red_seconds_in_the_last_minute_and_the_language_s_times_up_at_zero()
+        {
+            WriteIni("10", DateTime.Now.AddSeconds(40));
+            fPrinc f = Start();
+            NotifyIcon icon = Get<NotifyIcon>(f, "niIcon");
+            Item(f, "iconInTray").PerformClick();
+            string seconds = Drawn(icon);
+            Assert.True(seconds.Contains("r") && !seconds.Contains("b"));
+
+            Answer(Item(f, "changeLeavingTime").PerformClick, Type(DateTime.Now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm:ss")));
+            string timesUp = Drawn(icon);
+            Assert.True(timesUp.Contains("r") && !timesUp.Contains("b") && timesUp != seconds);
+            Get<ToolStripComboBox>(f, "toolStripLanguage").SelectedItem = "FR";
+            Assert.NotEqual(timesUp, Drawn(icon));
+        }
+
+        [Fact]
+        public void Language_FR_puts_the_French_texts_on_the_menu_and_messages_and_EN_the_English_back()
+        {
+            fPrinc f = Start();
+            foreach (string lang in new[] { "FR", "EN" })
+            {
+                Get<ToolStripComboBox>(f, "toolStripLanguage").SelectedItem = lang;
+                Assert.Equal(new[] { "LEAVING_TIME", "TRANSPARENCY", "TRAY", "EXIT" }.Select(name => Text(lang, name)),
+                    new[] { "changeLeavingTime", "setTransparency", "iconInTray", "exit" }.Select(name => Item(f, name).Text));
+                Assert.Equal(new[] { Text(lang, "CHANGEOPACITY_TITLE"), Text(lang, "CHANGEOPACITY_FAILED") },
+                    Answer(Item(f, "setTransparency").PerformClick, Type("10")));
+            }
+        }
+
+        [Fact]
+        public void Move_a_left_drag_on_the_label_moves_the_window_by_the_mouse_offset()
+        {
+            fPrinc f = Start();
+            Label time = Get<Label>(f, "lTime");
+            Point start = f.Location;
+            Mouse(time, "MouseDown", MouseButtons.Right, 5, 5);
+            Mouse(time, "MouseMove", MouseButtons.Right, 40, 30);
+            Assert.Equal(start, f.Location);
+            Mouse(time, "MouseDown", MouseButtons.Left, 5, 5);
+            Mouse(time, "MouseMove", MouseButtons.Left, 25, 15);
+            Mouse(time, "MouseUp", MouseButtons.Left, 25, 15);
+            Mouse(time, "MouseMove", MouseButtons.None, 40, 30);
+            Assert.Equal(new Point(start.X + 20, start.Y + 10), f.Location);
         }
     }
 }
