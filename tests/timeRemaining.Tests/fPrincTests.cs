@@ -107,6 +107,14 @@ namespace timeRemaining.Tests
             return TimeSpan.ParseExact(Get<Label>(f, "lTime").Text, @"hh\:mm\:ss", null);
         }
 
+        // The label shows the time left until leave within the next ticks.
+        static void Follows(fPrinc f, DateTime leave)
+        {
+            Func<double> off = () => (leave - DateTime.Now - Left(f)).TotalSeconds;
+            Pump(() => off() > -1 && off() < 3);
+            Assert.InRange(off(), -1, 3);
+        }
+
         static ToolStripMenuItem Item(fPrinc f, string name)
         {
             return Get<ToolStripMenuItem>(f, name + "ToolStripMenuItem");
@@ -140,12 +148,12 @@ namespace timeRemaining.Tests
             fPrinc f = Start();
             Assert.Empty(messages);
             Assert.True(f.Visible && f.TopMost);
-            Assert.InRange((leave - DateTime.Now - Left(f)).TotalSeconds, -1, 3);
+            Follows(f, leave);
             f.Close();
 
             WriteIni("10", leave.AddHours(-10));
             f = Start();
-            Assert.InRange((leave.AddHours(14) - DateTime.Now - Left(f)).TotalSeconds, -1, 3);
+            Follows(f, leave.AddHours(14));
         }
 
         [Fact]
@@ -190,8 +198,7 @@ namespace timeRemaining.Tests
             DateTime leave = DateTime.Now.AddHours(3);
             Assert.Equal(new[] { Text("EN", "CHANGETIME_TITLE") },
                 Answer(Item(f, "changeLeavingTime").PerformClick, Type(leave.ToString("yyyy-MM-dd HH:mm:ss"))));
-            Pump(() => Left(f).TotalHours < 3.1);
-            Assert.InRange((leave - DateTime.Now - Left(f)).TotalSeconds, -1, 3);
+            Follows(f, leave);
         }
 
         [Fact]
