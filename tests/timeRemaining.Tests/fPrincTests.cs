@@ -239,8 +239,8 @@ namespace timeRemaining.Tests
             NotifyIcon icon = Get<NotifyIcon>(f, "niIcon");
             Item(f, "iconInTray").PerformClick();
             Assert.True(!f.Visible && icon.Visible && Item(f, "iconInTray").Checked);
-            Assert.Contains("b", Drawn(icon));
-            Assert.DoesNotContain("r", Drawn(icon));
+            string hoursAndMinutes = Drawn(icon);
+            Assert.True(hoursAndMinutes.Contains("b") && !hoursAndMinutes.Contains("r"));
             Mouse(icon, "MouseClick", MouseButtons.Left);
             Assert.InRange((TimeSpan.Parse(icon.BalloonTipText) - Left(f)).TotalSeconds, -2, 2);
             Mouse(icon, "MouseDoubleClick", MouseButtons.Left);
