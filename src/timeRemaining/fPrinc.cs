@@ -7,6 +7,7 @@ using System.Threading;
 using System.Xml;
 using timeRemaining.Properties;
 using System.Resources;
+using System.Runtime.InteropServices;
 
 namespace timeRemaining
 {
@@ -83,7 +84,11 @@ namespace timeRemaining
 
 
         Boolean updateIconSec;
+        // Handle of the icon last drawn for the tray, released once the next one replaces it.
+        IntPtr iconHandle;
 
+        [DllImport("user32")]
+        static extern Boolean DestroyIcon(IntPtr handle);
 
 
         public fPrinc()
@@ -611,8 +616,14 @@ namespace timeRemaining
                 drawBrush.Dispose();
                 g.Dispose();
 
-                // A new icon handle is made on every redraw.
-                niIcon.Icon = Icon.FromHandle(b.GetHicon());
+                // A new icon handle is made on every redraw; the bitmap and the previous handle
+                // are released once the tray holds the new one.
+                IntPtr handle = b.GetHicon();
+                niIcon.Icon = Icon.FromHandle(handle);
+                b.Dispose();
+                if (iconHandle != IntPtr.Zero)
+                    DestroyIcon(iconHandle);
+                iconHandle = handle;
             }
         }
 

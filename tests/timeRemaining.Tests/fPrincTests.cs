@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -113,6 +114,20 @@ namespace timeRemaining.Tests
             Func<double> off = () => (leave - DateTime.Now - Left(f)).TotalSeconds;
             Pump(() => off() > -1 && off() < 3);
             Assert.InRange(off(), -1, 3);
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        struct MallInfo { public int arena, ordblks, smblks, hblks, hblkhd, usmblks, fsmblks, uordblks, fordblks, keepcost; }
+
+        [DllImport("libc")]
+        static extern MallInfo mallinfo();
+
+        // Bytes of the native heap in use once the finalizers have run; libgdiplus draws there.
+        static long NativeHeapInUse()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            return mallinfo().uordblks;
         }
 
         static ToolStripMenuItem Item(fPrinc f, string name)
@@ -241,6 +256,11 @@ namespace timeRemaining.Tests
             Assert.True(!f.Visible && icon.Visible && Item(f, "iconInTray").Checked);
             string hoursAndMinutes = Drawn(icon);
             Assert.True(hoursAndMinutes.Contains("b") && !hoursAndMinutes.Contains("r"));
+            // Each language change redraws the icon; a thousand redraws leave no native memory behind.
+            long before = NativeHeapInUse();
+            for (int i = 1; i <= 1000; i++)
+                Get<ToolStripComboBox>(f, "toolStripLanguage").SelectedIndex = i % 2;
+            Assert.InRange(NativeHeapInUse() - before, long.MinValue, 500000);
             Mouse(icon, "MouseClick", MouseButtons.Left);
             Assert.InRange((TimeSpan.Parse(icon.BalloonTipText) - Left(f)).TotalSeconds, -2, 2);
             Mouse(icon, "MouseDoubleClick", MouseButtons.Left);
