@@ -177,13 +177,14 @@ namespace timeRemaining
 
         private Boolean loadFromXML(String Lang)
         {
+            XmlTextReader xmlreader = null;
             try
             {
                 String elemName = "";
                 String curCalue = "";
                 String curAttrName = "";
 
-                XmlTextReader xmlreader = new XmlTextReader(XML_STRINGS_FILE);
+                xmlreader = new XmlTextReader(XML_STRINGS_FILE);
                 // External resolution is turned off, so the reader fetches no DTDs or entities.
                 xmlreader.XmlResolver = null;
 
@@ -274,6 +275,12 @@ namespace timeRemaining
             {
                 Console.Out.Write(loadException.StackTrace);
                 return false;
+            }
+            finally
+            {
+                // The strings file is closed whether or not it was read to the end.
+                if (xmlreader != null)
+                    xmlreader.Close();
             }
         }
 
