@@ -404,7 +404,7 @@ namespace timeRemaining
                     // message is shown for it.
                     Left = int.Parse(ini.IniReadValue(S_POS, S_POS_X));
                     Top = int.Parse(ini.IniReadValue(S_POS, S_POS_Y));
-                    int opacity = int.Parse(ini.IniReadValue(S_APPEARANCE, S_APPEARANCE_TRANSPARENCY));
+                    double opacity = double.Parse(ini.IniReadValue(S_APPEARANCE, S_APPEARANCE_TRANSPARENCY));
                     // Opacity outside 25 to 100 percent is ignored and the current opacity is
                     // kept.
                     if ((opacity >= 25) && (opacity <= 100))
