@@ -17,8 +17,9 @@ namespace timeRemaining
         String TIME_REMAINING_FILE = "timeRemaining.ini";
         String XML_STRINGS_FILE = "strings.xml";
         const String VERSION = "1.2.4";
-        const String TIME_FORMAT = "HH:mm:ss";
-        const String TIME_ICON_HOUR_FORMAT = "HH:";
+        // Hours are counted in full, days included: {0} takes the hours and {1} the time left.
+        const String TIME_FORMAT = "{0:00}:{1:mm:ss}";
+        const String TIME_ICON_HOUR_FORMAT = "{0:00}:";
         const String TIME_ICON_MIN_FORMAT = "mm";
         const String TIME_ICON_SEC_FORMAT = "ss";
         const String DATETIME_FORMAT = "yyyy-MM-dd HH:mm:ss";
@@ -345,13 +346,13 @@ namespace timeRemaining
         {
             DateTime result;
             // The remaining span is turned into a DateTime counted from tick zero so it can be
-            // formatted as a clock. Example: 2 h 5 min left prints as "02:05:00". Past the leaving
-            // time it shows "00:00:00".
+            // formatted as a clock. Example: 2 h 5 min left prints as "02:05:00", and 30 h as
+            // "30:00:00". Past the leaving time it shows "00:00:00".
             if (leaveTime.CompareTo(DateTime.Now) > 0)
                 result = new DateTime(leaveTime.Subtract(DateTime.Now).Ticks);
             else
                 result = new DateTime(0);
-            return result.ToString(TIME_FORMAT);
+            return String.Format(TIME_FORMAT, result.Ticks / TimeSpan.TicksPerHour, result);
         }
 
         private DateTime getTimeRemainingDate()
@@ -581,7 +582,7 @@ namespace timeRemaining
                 // oldTime records the last redraw so the minute and second checks compare against
                 // it.
                 oldTime = DateTime.Now;
-                String h = time.ToString(TIME_ICON_HOUR_FORMAT);
+                String h = String.Format(TIME_ICON_HOUR_FORMAT, time.Ticks / TimeSpan.TicksPerHour);
                 String m = time.ToString(TIME_ICON_MIN_FORMAT);
                 ResourceManager rm = new ResourceManager(typeof(fPrinc));
                 // A fresh copy of the base icon is drawn on each time, so earlier text never shows
@@ -593,7 +594,7 @@ namespace timeRemaining
                 System.Drawing.Font drawFont;
                 System.Drawing.SolidBrush drawBrush;
                 // Drawing Method
-                if ((time.Hour == 0) && (time.Minute == 0))
+                if (time.Ticks < TimeSpan.TicksPerMinute)
                 {
                     drawBrush = new System.Drawing.SolidBrush(Color.Red);
                     if (time.Second == 0)
