@@ -182,7 +182,7 @@ namespace timeRemaining
             try
             {
                 String elemName = "";
-                String curCalue = "";
+                String curStringName = "";
                 String curAttrName = "";
 
                 xmlreader = new XmlTextReader(XML_STRINGS_FILE);
@@ -204,7 +204,7 @@ namespace timeRemaining
                                 case S_INTERFACE_NODE:
                                     break;
                                 case S_STRING_NODE:
-                                    curCalue = xmlreader.GetAttribute(S_NAME_ATTR);
+                                    curStringName = xmlreader.GetAttribute(S_NAME_ATTR);
                                     break;
                             }
                             break;
@@ -215,7 +215,7 @@ namespace timeRemaining
                             // seen.
                             if (curAttrName != Lang)
                                 break;
-                            switch (curCalue)
+                            switch (curStringName)
                             {
                                 case S_STRING_LOAD_FAILED:
                                     S_MESSAGE_LOAD_FAILED = xmlreader.Value;
