@@ -409,7 +409,7 @@ namespace timeRemaining
                     // Opacity outside 25 to 100 percent is ignored and the current opacity is
                     // kept.
                     if ((opacity >= 25) && (opacity <= 100))
-                        Opacity = (double)opacity / 100;
+                        Opacity = opacity / 100;
                     // needToHide stays set so the counting thread hides the form once more after
                     // Load.
                     needToHide = Boolean.Parse(ini.IniReadValue(S_APPEARANCE, S_APPEARANCE_TRAY));
