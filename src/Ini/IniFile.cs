@@ -36,8 +36,7 @@ namespace Ini
             StringBuilder temp = new StringBuilder(255);
             // Values longer than 254 characters are cut off. A missing key returns an empty
             // string, which makes the int parse on load fail.
-            int i = GetPrivateProfileString(Section, Key, "", temp,
-                                            255, path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, path);
             return temp.ToString();
         }
     }
