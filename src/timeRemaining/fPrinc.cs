@@ -319,8 +319,7 @@ namespace timeRemaining
             // touching controls.
             if (lTime.InvokeRequired)
             {
-                updateTimeCallback temp = new updateTimeCallback(updatetime);
-                Invoke(temp, new object[] { });
+                Invoke(new updateTimeCallback(updatetime));
                 return;
             }
             else
@@ -389,8 +388,7 @@ namespace timeRemaining
             {
                 ini.IniWriteValue(S_POS, S_POS_X, Left.ToString());
                 ini.IniWriteValue(S_POS, S_POS_Y, Top.ToString());
-                double opacity = Opacity * 100;
-                ini.IniWriteValue(S_APPEARANCE, S_APPEARANCE_TRANSPARENCY, opacity.ToString());
+                ini.IniWriteValue(S_APPEARANCE, S_APPEARANCE_TRANSPARENCY, (Opacity * 100).ToString());
                 ini.IniWriteValue(S_APPEARANCE, S_APPEARANCE_TRAY, niIcon.Visible.ToString());
                 ini.IniWriteValue(S_INTERFACE, S_INTERFACE_LANGUAGE, curLang);
                 ini.IniWriteValue(S_PGMINFOS, S_PGMINFOS_LEAVETIME, leaveTime.ToString(DATETIME_FORMAT));
@@ -558,8 +556,7 @@ namespace timeRemaining
         {
             if (lTime.InvokeRequired)
             {
-                HideFormCallback temp = new HideFormCallback(HideForm);
-                this.Invoke(temp, new object[] { });
+                this.Invoke(new HideFormCallback(HideForm));
                 return;
             }
             else
